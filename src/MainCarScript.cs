@@ -87,6 +87,7 @@ public class MainCarScript : MonoBehaviour
 		
 		LevelObjects = GameObject.Find("LevelObjects");
 		ParkingSpotArray = GameObject.FindGameObjectsWithTag("ParkingSpot");
+		WaypointList = GameObject.FindGameObjectsWithTag("Waypoint");
 		GameHasTraffic = GameSettings.GetComponent<GameSettings>().Traffic;
 		
 		//Select The Car

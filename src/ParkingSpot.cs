@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// The driven vehicle's parking component. The level runner only switches it on and off.
+/// </summary>
+public class ParkingSpot : MonoBehaviour {
+}
