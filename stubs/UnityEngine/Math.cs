@@ -35,9 +35,7 @@ public struct Vector3 {
 
 	public float sqrMagnitude => x * x + y * y + z * z;
 
-	public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
 	public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-	public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
 	public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 
 	public override string ToString(){
@@ -73,12 +71,12 @@ public static class Random {
 
 // Points on the side the normal faces are in front of the plane.
 public struct Plane {
-	public Vector3 normal;
-	public float distance;
+	internal Vector3 normal;
+	internal float distance;
 }
 
 public struct Bounds {
-	public Vector3 center, extents;
+	internal Vector3 center, extents;
 }
 
 public static class GeometryUtility {
@@ -90,10 +88,11 @@ public static class GeometryUtility {
 		Vector3 right = new Vector3((float)Math.Cos(yaw), 0, (float)-Math.Sin(yaw));
 		Vector3 up = new Vector3((float)(Math.Sin(yaw) * Math.Sin(pitch)), (float)Math.Cos(pitch), (float)(Math.Cos(yaw) * Math.Sin(pitch)));
 		float vertical = (float)Math.Tan(camera.fieldOfView * Math.PI / 360), horizontal = vertical * camera.aspect;
+		Vector3 Mix(Vector3 other, float along, float across) => new Vector3(forward.x * along + other.x * across, forward.y * along + other.y * across, forward.z * along + other.z * across);
 		return new[] {
-			Through(forward * horizontal + right, eye), Through(forward * horizontal - right, eye),
-			Through(forward * vertical + up, eye), Through(forward * vertical - up, eye),
-			Through(forward, eye + forward * camera.nearClipPlane), Through(forward * -1, eye + forward * camera.farClipPlane)
+			Through(Mix(right, horizontal, 1), eye), Through(Mix(right, horizontal, -1), eye),
+			Through(Mix(up, vertical, 1), eye), Through(Mix(up, vertical, -1), eye),
+			Through(forward, Mix(eye, camera.nearClipPlane, 1)), Through(Mix(eye, -1, 0), Mix(eye, camera.farClipPlane, 1))
 		};
 	}
 

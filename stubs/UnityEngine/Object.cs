@@ -45,7 +45,7 @@ public class GameObject : Object {
 	}
 
 	public GameObject gameObject => this;
-	public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+	internal bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 	public Rigidbody rigidbody => GetComponent<Rigidbody>();
 	public Renderer renderer => GetComponent<Renderer>();
 
