@@ -27,11 +27,11 @@ public class JobTests {
 		return GameObject.Find(name).GetComponent<UILabel>().text;
 	}
 
-	static AutoCam Camera(MainCarScript runner){
-		return runner.transform.Find("Car Camera Rig1").GetComponent<AutoCam>();
+	static Transform CameraTarget(MainCarScript runner){
+		return runner.transform.Find("Car Camera Rig1").GetComponent<AutoCam>().Target;
 	}
 
-	static float Distance(MainCarScript runner){
+	static float CameraDistance(MainCarScript runner){
 		return runner.transform.Find("Car Camera Rig1").GetComponent<ProtectCameraFromWallClip>().originalDist;
 	}
 
@@ -78,8 +78,8 @@ public class JobTests {
 		GameObject car = runner.TempCar;
 		Space();
 		Assert.Equal(2, runner.CarMode);
-		Assert.Same(car.transform, Camera(runner).Target);
-		Assert.Equal(7, Distance(runner));
+		Assert.Same(car.transform, CameraTarget(runner));
+		Assert.Equal(7, CameraDistance(runner));
 		Assert.NotNull(car.rigidbody);
 	}
 
@@ -89,16 +89,16 @@ public class JobTests {
 		GameObject car = runner.TempCar, truck = GameObject.Find("Truck_1"), trailer = GameObject.Find("Trailer_1");
 		MeshRenderer ramp = trailer.transform.Find("CarTransporter").Find("Ramp").GetComponent<MeshRenderer>();
 		Space();
-		Assert.Same(truck.transform, Camera(runner).Target);
-		Assert.Equal(25, Distance(runner));
+		Assert.Same(truck.transform, CameraTarget(runner));
+		Assert.Equal(25, CameraDistance(runner));
 		Assert.Same(trailer.transform, car.transform.parent);
 		Assert.Null(car.rigidbody);
 		Assert.Same(truck.rigidbody, trailer.GetComponent<HingeJoint>().connectedBody);
 		Assert.False(trailer.rigidbody.isKinematic);
 		Assert.False(ramp.enabled);
 		Space();
-		Assert.Same(car.transform, Camera(runner).Target);
-		Assert.Equal(7, Distance(runner));
+		Assert.Same(car.transform, CameraTarget(runner));
+		Assert.Equal(7, CameraDistance(runner));
 		Assert.Null(car.transform.parent);
 		Assert.NotNull(car.rigidbody);
 		Assert.True(truck.rigidbody.isKinematic && trailer.rigidbody.isKinematic);
