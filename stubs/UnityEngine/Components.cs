@@ -5,7 +5,9 @@ using System.Linq;
 namespace UnityEngine;
 
 public class Camera : Behaviour {
-	public float orthographicSize = 5, fieldOfView = 60, aspect = 1, nearClipPlane = 0.3f, farClipPlane = 1000;
+	public float orthographicSize = 5, aspect = 1;
+	// The frustum's view, which the scenes leave at these values.
+	internal float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000;
 	public int pixelWidth, pixelHeight;
 
 	public static Camera main => GameObject.FindGameObjectsWithTag("MainCamera").Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c != null);
