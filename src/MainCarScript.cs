@@ -268,7 +268,7 @@ public class MainCarScript : MonoBehaviour
 					TempTruck.transform.Find("police_roof_sirene").transform.GetChild(i).gameObject.SetActive (true);
 				}
 			}
-			// A new HingeJoint is added on every switch to mode 2.
+			// The trailer's HingeJoint is added on the first switch to mode 2 and reused after.
 			AttachTrailer();
 			if(HasTrailer){
 				GameObject.Find("Trailer_1").GetComponent<Rigidbody>().constraints = RigidbodyConstraints.None;
@@ -307,7 +307,9 @@ public class MainCarScript : MonoBehaviour
 			joinlimits = new JointLimits();
 			joinlimits.min = -90; joinlimits.max = 90;
 			
-			GameObject.Find("Trailer_1").AddComponent<HingeJoint>();
+			if(GameObject.Find("Trailer_1").GetComponent<HingeJoint>()==null){
+				GameObject.Find("Trailer_1").AddComponent<HingeJoint>();
+			}
 			
 			GameObject.Find("Trailer_1").GetComponent<HingeJoint>().connectedBody = (TempTruck.rigidbody);
 			GameObject.Find("Trailer_1").GetComponent<HingeJoint>().axis = new Vector3(0,1,0);

@@ -103,6 +103,10 @@ public class JobTests {
 		Assert.NotNull(car.rigidbody);
 		Assert.True(truck.rigidbody.isKinematic && trailer.rigidbody.isKinematic);
 		Assert.True(ramp.enabled);
+		// A second tow reuses the one hinge.
+		Space();
+		Object.Destroy(trailer.GetComponent<HingeJoint>());
+		Assert.Null(trailer.GetComponent<HingeJoint>());
 	}
 
 	[Fact]
