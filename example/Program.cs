@@ -119,7 +119,7 @@ public static class Program {
 			EngineLoop.Press(KeyCode.Space);
 			EngineLoop.Frame(0.02f);
 			Console.WriteLine("Space: CarMode " + runner.CarMode + ", camera follows " + rig.GetComponent<AutoCam>().Target.gameObject.name + " at " + rig.GetComponent<ProtectCameraFromWallClip>().originalDist
-				+ "; car's parent " + (carObject.transform.parent?.gameObject.name ?? "none") + ", car has Rigidbody " + (carObject.rigidbody != null)
+				+ "; car's parent " + (carObject.transform.parent?.gameObject.name ?? "none") + ", car's Rigidbody kinematic " + carObject.rigidbody.isKinematic
 				+ "; " + (trailer == null ? "no truck or trailer in this level" : "truck kinematic " + GameObject.Find("Truck_1").rigidbody.isKinematic + ", trailer kinematic " + trailer.rigidbody.isKinematic
 				+ ", hinged to " + trailer.GetComponent<HingeJoint>()?.connectedBody.gameObject.name + ", ramp shown " + trailer.transform.Find("CarTransporter").Find("Ramp").GetComponent<MeshRenderer>().enabled));
 		}

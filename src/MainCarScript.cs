@@ -213,12 +213,13 @@ public class MainCarScript : MonoBehaviour
 			this.transform.Find ("Car Camera Rig1").GetComponent<ProtectCameraFromWallClip>().originalDist = 7;
 			this.transform.Find ("Car Camera Rig1").GetComponent<AutoCam>().SetTarget(TempCar.transform);
 			
-			// The car is detached from the trailer and gets a Rigidbody again, since switching to
-			// mode 2 destroys it.
+			// The car is detached from the trailer and its Rigidbody, kinematic while towed,
+			// simulates again.
 			TempCarMCS.transform.parent = null;
 			if(TempCarMCS.GetComponent<Rigidbody>()==null){
 				TempCarMCS.AddComponent<Rigidbody>();
 			}
+			TempCarMCS.GetComponent<Rigidbody>().isKinematic = false;
 			//Enable Components That turned off
 			TempCar.transform.Find("LightsHolder").gameObject.SetActive (true);
 			if(TempCar.transform.Find("police_roof_sirene")!=null){
@@ -251,10 +252,10 @@ public class MainCarScript : MonoBehaviour
 			this.transform.Find ("Car Camera Rig1").GetComponent<ProtectCameraFromWallClip>().originalDist = 25;
 			this.transform.Find ("Car Camera Rig1").GetComponent<AutoCam>().SetTarget(TempTruck.transform);
 			
-			// While towing, the car rides as a child of the trailer without a Rigidbody, so it
-			// moves with the trailer instead of simulating on its own.
+			// While towing, the car rides as a child of the trailer with a kinematic Rigidbody, so it
+			// moves with the trailer instead of simulating on its own, and keeps its settings.
 			TempCarMCS.transform.parent = GameObject.Find("Trailer_1").transform;
-			Destroy(TempCarMCS.GetComponent<Rigidbody>());
+			TempCarMCS.GetComponent<Rigidbody>().isKinematic = true;
 			
 			TempTruck.GetComponent<CarController>().enabled = true;
 			TempTruck.GetComponent<CarUserControl>().enabled = true;

@@ -88,11 +88,12 @@ public class JobTests {
 		MainCarScript runner = StartLevel(7);
 		GameObject car = runner.TempCar, truck = GameObject.Find("Truck_1"), trailer = GameObject.Find("Trailer_1");
 		MeshRenderer ramp = trailer.transform.Find("CarTransporter").Find("Ramp").GetComponent<MeshRenderer>();
+		Rigidbody body = car.rigidbody;
 		Space();
 		Assert.Same(truck.transform, CameraTarget(runner));
 		Assert.Equal(25, CameraDistance(runner));
 		Assert.Same(trailer.transform, car.transform.parent);
-		Assert.Null(car.rigidbody);
+		Assert.True(body.isKinematic);
 		Assert.Same(truck.rigidbody, trailer.GetComponent<HingeJoint>().connectedBody);
 		Assert.False(trailer.rigidbody.isKinematic);
 		Assert.False(ramp.enabled);
@@ -100,7 +101,9 @@ public class JobTests {
 		Assert.Same(car.transform, CameraTarget(runner));
 		Assert.Equal(7, CameraDistance(runner));
 		Assert.Null(car.transform.parent);
-		Assert.NotNull(car.rigidbody);
+		// The car keeps its own Rigidbody, with its settings, and drives again.
+		Assert.Same(body, car.rigidbody);
+		Assert.False(body.isKinematic);
 		Assert.True(truck.rigidbody.isKinematic && trailer.rigidbody.isKinematic);
 		Assert.True(ramp.enabled);
 		// A second tow reuses the one hinge.
