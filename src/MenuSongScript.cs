@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Persistent music player. It carries a random id so that when a scene reload creates a second
-/// copy, that copy can spot itself as not the original one named "MenuSong".
+/// copy, that copy can spot the original among the players and destroy itself.
 /// </summary>
 public class MenuSongScript : MonoBehaviour {
 
@@ -20,8 +20,11 @@ public class MenuSongScript : MonoBehaviour {
 	void Start () {
 		// After Destroy the rest of Start still runs this frame; the object goes away at the end
 		// of the frame.
-		if(GameObject.Find ("MenuSong").GetComponent<MenuSongScript>().ran != ran){
-			Destroy (gameObject);
+		// A player with another id was kept from an earlier scene, so this copy goes.
+		foreach(MenuSongScript other in FindObjectsOfType(typeof(MenuSongScript))){
+			if(other.ran != ran){
+				Destroy (gameObject);
+			}
 		}
 		MenuSongSoundSource = gameObject.AddComponent<AudioSource>();
 		MenuSongSoundSource.clip = MenuSong;

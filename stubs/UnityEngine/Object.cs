@@ -23,6 +23,11 @@ public class Object {
 		}
 	}
 
+	// The components of that type on active objects, oldest first.
+	public static Object[] FindObjectsOfType(System.Type type){
+		return GameObject.scene.Where(o => o.activeInHierarchy).SelectMany(o => o.components).Where(type.IsInstanceOfType).ToArray();
+	}
+
 	public static void DontDestroyOnLoad(Object target){
 		if(target != null){
 			kept.Add(target as GameObject ?? ((Component)target).gameObject);
