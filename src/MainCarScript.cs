@@ -52,10 +52,8 @@ public class MainCarScript : MonoBehaviour
 	float TrafficCheckTimer = 8f;
 	Plane[] planes;
 	
-	void FixedUpdate ()
+	void Update ()
 	{
-		// GetKeyDown is polled in FixedUpdate, so a press on a frame with no physics step can be
-		// missed, and one can be seen twice if two steps run on that frame.
 		if(Input.GetKeyDown (KeyCode.Space)){
 			Debug.Log ("SWITCHING CAR MODE");
 			if(CarMode == 1){
