@@ -79,10 +79,8 @@ public static class EngineLoop {
 				Send(b, "Start");
 			}
 		}
-		foreach(string message in new[] { "FixedUpdate", "Update" }){
-			foreach(MonoBehaviour b in live.Where(b => GameObject.scene.Contains(b.gameObject))){
-				Send(b, message);
-			}
+		foreach(MonoBehaviour b in live.Where(b => GameObject.scene.Contains(b.gameObject))){
+			Send(b, "Update");
 		}
 		foreach(IEnumerator routine in routines.ToList()){
 			if(!routine.MoveNext()){
