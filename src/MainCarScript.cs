@@ -106,15 +106,15 @@ public class MainCarScript : MonoBehaviour
 		saves.Pause = false;
 
 
-		GameObject t = GameObject.Find ("MoneyLabel");
-		t.GetComponent <UILabel> ().text = saves.Money.ToString ();
+		GameObject MoneyLabel = GameObject.Find ("MoneyLabel");
+		MoneyLabel.GetComponent <UILabel> ().text = saves.Money.ToString ();
 
-		GameObject tt = GameObject.Find ("LevelLabel");
+		GameObject LevelLabel = GameObject.Find ("LevelLabel");
 		// Pads the level number to two digits, e.g. level 7 shows as "07" and level 12 as "12".
 		if (saves.current_lvl < 10) {
-			tt.GetComponent<UILabel>().text = "0" + saves.current_lvl.ToString();
+			LevelLabel.GetComponent<UILabel>().text = "0" + saves.current_lvl.ToString();
 		} else {
-				tt.GetComponent<UILabel>().text = saves.current_lvl.ToString();
+				LevelLabel.GetComponent<UILabel>().text = saves.current_lvl.ToString();
 		}
 	
 
