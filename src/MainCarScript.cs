@@ -80,7 +80,6 @@ public class MainCarScript : MonoBehaviour
 		saves.FlashBackUsed = false;
 		saves.StarsCollected = 0;
 		PlayerPrefs.SetInt ("ActivateFlashBack", 0);
-		GameObject MaterialHandler = GameObject.Find("CAR_MATERIALS");
 		GameSettings = GameObject.Find ("GAME_SETTINGS");
 		
 		LevelObjects = GameObject.Find("LevelObjects");
@@ -310,7 +309,7 @@ public class MainCarScript : MonoBehaviour
 				GameObject.Find("Trailer_1").AddComponent<HingeJoint>();
 			}
 			
-			GameObject.Find("Trailer_1").GetComponent<HingeJoint>().connectedBody = (TempTruck.rigidbody);
+			GameObject.Find("Trailer_1").GetComponent<HingeJoint>().connectedBody = TempTruck.rigidbody;
 			GameObject.Find("Trailer_1").GetComponent<HingeJoint>().axis = new Vector3(0,1,0);
 			
 			GameObject.Find("Trailer_1").GetComponent<HingeJoint>().useSpring = true;
