@@ -296,14 +296,14 @@ public class MainCarScript : MonoBehaviour
 		
 		if(HasTrailer){
 			//General Spring System using among all hinge point
-			JointSpring jointsprings;
-			jointsprings = new JointSpring();
-			jointsprings.spring = 1;
-			jointsprings.damper = 1;
+			JointSpring jointspring;
+			jointspring = new JointSpring();
+			jointspring.spring = 1;
+			jointspring.damper = 1;
 			//General Limits System using among all hinge point
-			JointLimits joinlimits;
-			joinlimits = new JointLimits();
-			joinlimits.min = -90; joinlimits.max = 90;
+			JointLimits jointlimits;
+			jointlimits = new JointLimits();
+			jointlimits.min = -90; jointlimits.max = 90;
 			
 			if(GameObject.Find("Trailer_1").GetComponent<HingeJoint>()==null){
 				GameObject.Find("Trailer_1").AddComponent<HingeJoint>();
@@ -313,10 +313,10 @@ public class MainCarScript : MonoBehaviour
 			GameObject.Find("Trailer_1").GetComponent<HingeJoint>().axis = new Vector3(0,1,0);
 			
 			GameObject.Find("Trailer_1").GetComponent<HingeJoint>().useSpring = true;
-			GameObject.Find("Trailer_1").GetComponent<HingeJoint>().spring = jointsprings;
+			GameObject.Find("Trailer_1").GetComponent<HingeJoint>().spring = jointspring;
 			
 			GameObject.Find("Trailer_1").GetComponent<HingeJoint>().useLimits = true;
-			GameObject.Find("Trailer_1").GetComponent<HingeJoint>().limits = joinlimits;
+			GameObject.Find("Trailer_1").GetComponent<HingeJoint>().limits = jointlimits;
 		}
 	}
 	/// <summary>
