@@ -49,7 +49,7 @@ public class NGUI_Steering : MonoBehaviour {
 			this.isPressed = isPressed;
 			// The start angle is stored on press so the first drag only adds the change from
 			// there.
-			wheelOldAngle = Vector2.Angle(Vector2.up, new Vector3(Tend.x - wheelCenter.x, Tend.y - wheelCenter.y, 0));
+			wheelOldAngle = Vector2.Angle(Vector2.up, new Vector2(Tend.x - wheelCenter.x, Tend.y - wheelCenter.y));
 			isReset = false;
 		}
 		
@@ -61,7 +61,7 @@ public class NGUI_Steering : MonoBehaviour {
 		}
 		
 		void doSteeringCalculations(){
-			float wheelNewAngle = Vector2.Angle(Vector2.up, new Vector3(Tend.x - wheelCenter.x, Tend.y - wheelCenter.y, 0));
+			float wheelNewAngle = Vector2.Angle(Vector2.up, new Vector2(Tend.x - wheelCenter.x, Tend.y - wheelCenter.y));
 			
 			// Touches within 10 pixels of the center are ignored, because the angle is unstable
 			// there.

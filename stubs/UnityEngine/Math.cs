@@ -36,7 +36,6 @@ public struct Vector3 {
 	public float sqrMagnitude => x * x + y * y + z * z;
 
 	public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
-	public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 
 	public override string ToString(){
 		return "(" + x.ToString("F1") + ", " + y.ToString("F1") + ", " + z.ToString("F1") + ")";
