@@ -325,7 +325,7 @@ public class MainCarScript : MonoBehaviour
 	/// </summary>
 	IEnumerator CheckTraffic() {
 		List<GameObject> InRangeList = new List<GameObject>();
-		planes = GeometryUtility.CalculateFrustumPlanes(GameObject.Find ("Main Camera").GetComponent<Camera>().camera);
+		planes = GeometryUtility.CalculateFrustumPlanes(GameObject.Find ("Main Camera").GetComponent<Camera>());
 		yield return null;
 		foreach (GameObject wp in WaypointList) {
 			Vector3 diff = wp.transform.position - TempCar.transform.position;
