@@ -3,12 +3,12 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Each job through the scripts, in scenes from the example's builder. The stand-in engine is static, so these
+/// What each script does, in scenes from the example's builder. The stand-in engine is static, so these
 /// tests stay in one class, run one at a time, each from an empty engine.
 /// </summary>
-public class JobTests {
+public class ScriptTests {
 
-	public JobTests(){
+	public ScriptTests(){
 		EngineLoop.Reset();
 	}
 
