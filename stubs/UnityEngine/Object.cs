@@ -107,7 +107,6 @@ public class GameObject : Object {
 public class Component : Object {
 	public GameObject gameObject { get; internal set; }
 	public Transform transform => gameObject.transform;
-	public Camera camera => GetComponent<Camera>();
 
 	public T GetComponent<T>(){
 		return gameObject.GetComponent<T>();
